@@ -5,7 +5,7 @@ namespace ValteLio
 {
     public class AppData
     {
-        public static string baseURL = "https://api.vpnservice.example/";
+        public static string baseURL = Properties.Settings.Default.api_url;
 
         public static string authenticateURL = baseURL + "getauthenticate/";
 

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace ValteLio.Model
+{
+    public class ServerResponse
+    {
+        public List<Server> GatewayServers { get; set; }
+
+        public string ErrorMessage { get; set; }
+    }
+}
