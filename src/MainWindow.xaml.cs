@@ -52,6 +52,7 @@ namespace ValteLio
         public void SignOutProc()
         {
             OpenVpnService.shared.StopOpenVpn();
+            AppData.username = "";
             new LoginWindow().Show();
             this.Close();
         }
@@ -210,6 +211,7 @@ namespace ValteLio
             Properties.Settings.Default.password = "";
             Properties.Settings.Default.Save();
             OpenVpnService.shared.StopOpenVpn();
+            AppData.username = "";
             new LoginWindow().Show();
             this.Close();
         }
@@ -263,8 +265,8 @@ namespace ValteLio
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // While AppData.username is non-empty, closing only hides the window and keeps it
-            // registered as a state listener. Both sign-out paths call Close, so they end up here
-            // too.
+            // registered as a state listener. Both sign-out paths empty it first, so their Close
+            // closes.
             if (!AppData.username.Equals(""))
             {
                 e.Cancel = true;

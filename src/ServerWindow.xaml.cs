@@ -18,11 +18,10 @@ namespace ValteLio
     public partial class ServerWindow : Window
     {
         /// <summary>
-        /// Stays an empty Server unless the list holds a GB entry, so the Optimal box can select a
-        /// blank server.
+        /// Stays the current selection unless the list holds a GB entry.
         /// </summary>
         List<ServerData> serverDataList = new List<ServerData>();
-        Server optimalServer = new Server();
+        Server optimalServer = AppData.selectedServer;
 
         public ServerWindow()
         {
@@ -37,7 +36,7 @@ namespace ValteLio
         private void BindServerList()
         {
             if (AppData.servers == null) return;
-            for (int i = 0; i < AppData.servers.Count - 1; i++)
+            for (int i = 0; i < AppData.servers.Count; i++)
             {
                 Server item = AppData.servers[i];
                 ServerData serverDataItem = new ServerData();
@@ -124,11 +123,8 @@ namespace ValteLio
         {
             ServerData item = (ServerData)(sender as ListViewItem).Content;
 
-            // SetLocationData reads these fields, so it has to run after all four assignments.
-            AppData.selectedServer.CountryCode = item.CountryCode;
-            AppData.selectedServer.IPAddress = item.IPAddress;
-            AppData.selectedServer.Name = item.serverName;
-            AppData.selectedServer.Protocol = item.Protocol;
+            // The rows stand in the order of AppData.servers.
+            AppData.selectedServer = AppData.servers[serverDataList.IndexOf(item)];
             MainWindow.instance.SetLocationData();
 
             Close();
