@@ -68,8 +68,8 @@ namespace ValteLio
                     return;
                 }
 
-                var httpResponse = await HttpCall.Get(AppData.authenticateURL + username + "/" + password);
-                string jsonString = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var httpResponse = await HttpCall.Get(AppData.authenticateURL + username + "/" + Uri.EscapeDataString(password));
+                string jsonString = await httpResponse.Content.ReadAsStringAsync();
                 LoginResponse responseResult = JsonConvert.DeserializeObject<LoginResponse>(jsonString, Utils.jsonSerializerSettings);
                 showLoading(false);
                 if (httpResponse.IsSuccessStatusCode)
@@ -117,7 +117,7 @@ namespace ValteLio
             {
                 var httpResponse = await HttpCall.Get(AppData.serverListURL + AppData.username + "/" + AppData.vpnGatewayId);
 
-                string jsonString = await httpResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
+                string jsonString = await httpResponse.Content.ReadAsStringAsync();
                 ServerResponse responseResult = JsonConvert.DeserializeObject<ServerResponse>(jsonString, Utils.jsonSerializerSettings);
                 showLoading(false);
                 if (httpResponse.IsSuccessStatusCode)

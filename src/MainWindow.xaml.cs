@@ -266,11 +266,15 @@ namespace ValteLio
         {
             // While AppData.username is non-empty, closing only hides the window and keeps it
             // registered as a state listener. Both sign-out paths empty it first, so their Close
-            // closes.
+            // closes and the closed window stops listening.
             if (!AppData.username.Equals(""))
             {
                 e.Cancel = true;
                 Hide();
+            }
+            else
+            {
+                OpenVpnState.RemoveStateListener(this);
             }
         }
     }

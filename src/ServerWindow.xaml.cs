@@ -81,7 +81,7 @@ namespace ValteLio
                     AppData.username + "/" + AppData.vpnGatewayId + "/" + AppData.selectedServer.CountryCode);
                 // The body is parsed before the status is checked, so an error body that is not
                 // JSON is reported through the exception message.
-                LoginResponse loginResponse = JsonConvert.DeserializeObject<LoginResponse>(await response.Content.ReadAsStringAsync().ConfigureAwait(false), Utils.jsonSerializerSettings);
+                LoginResponse loginResponse = JsonConvert.DeserializeObject<LoginResponse>(await response.Content.ReadAsStringAsync(), Utils.jsonSerializerSettings);
 
                 if (response.IsSuccessStatusCode)
                 {

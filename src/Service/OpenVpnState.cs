@@ -33,6 +33,14 @@ namespace ValteLio.Service
             listener.UpdateState(state, logmessage);
         }
 
+        public static void RemoveStateListener(IStateListener listener)
+        {
+            lock (listeners)
+            {
+                listeners.Remove(listener);
+            }
+        }
+
         public static void UpdateState(string state, string logmessage)
         {
             IStateListener[] targets;
